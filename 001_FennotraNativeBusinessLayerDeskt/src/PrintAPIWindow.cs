@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Windows.Forms;
+using Fennotra.Native.BusinessLayer.Services;
+using Fennotra.Native.Common.Desktop.Interfaces;
+using Fennotra.Native.Common.Interfaces;
+using Newtonsoft.Json;
+
+namespace Fennotra.Native.BusinessLayer.Desktop.Services
+{
+    public class PrintAPIWindow : PrintApi
+    {
+        private readonly IHostingServiceEx _hostingService;
+        private readonly ILoggerUtility _loggerUtility;
+
+        private readonly string _fennotraPrintUtilityPath;
+
+        private readonly int TIMEOUT_MS = 60000;//1m
+
+        public PrintAPIWindow(IHostingServiceEx hostingService, ILoggerUtility loggerUtility)
+        {
+            _hostingService = hostingService;
+            _loggerUtility = loggerUtility;
+
+            _fennotraPrintUtilityPath = _hostingService.PathCombine(Application.StartupPath, "Fennotra.Printing.Utility.exe");
+        }
+
+
+        /// <summary>
+        /// Returns the first output line of the utility, or an empty string on no output or any
+        /// exception.
+        /// </summary>
+        public override string OpenPrintSettings()
+        {
+            var resultString = string.Empty;
+            try
+            {
+                var args = "printsettings";
+
+                var result = RunProcessWithOutputAndTimeout(args);
+
+                if (result.Any() && !string.IsNullOrEmpty(result.First()))
+            {
+                    resultString = result.First();
+                }
+            }
+            catch (Exception)
+            {
+            }
+
+            return resultString;
+        }
+
+        public override string PrintFile(string filePath, string printSettings)
+        {
+            var resultString = string.Empty;
+            try
+            {
+                var fileName = _hostingService.GetFileName(filePath);
+
+                // Serializing as JSON strings wraps each value in quotes and escapes inner quotes
+                // and backslashes, so paths with spaces stay one argument.
+                filePath = JsonConvert.SerializeObject(filePath);
+                printSettings = JsonConvert.SerializeObject(printSettings);
+
+                var args = "print " + filePath + " " + printSettings;
+
+                _loggerUtility.LogDebug($"Fennotra.Printing.Utility.exe {args}|more");
+                
+
+                var result = RunProcessWithOutputAndTimeout(args);
+
+                if (result.Any() && !string.IsNullOrEmpty(result.First()))
+            {
+                    resultString = result.First();
+
+                    var log = $"{fileName} => {resultString}";
+                    _loggerUtility.LogDebug(log);
+                }
+            }
+            catch (Exception)
+            {
+            }
+
+            return resultString;
+        }
+
+        /// <summary>
+        /// Only standard output is read, and only after exit; a utility that fills the redirected
+        /// error or output pipe can block and then hit the one-minute timeout.
+        /// </summary>
+        private List<string> RunProcessWithOutputAndTimeout(string args)
+        {
+            var resultList = new List<string>();
+
+            var process = new Process();
+
+            string workingDirectory = null;
+
+            process.StartInfo = new ProcessStartInfo
+            {
+                CreateNoWindow = true,
+                UseShellExecute = false,
+                WindowStyle = ProcessWindowStyle.Hidden,
+                FileName = _fennotraPrintUtilityPath,
+                WorkingDirectory = workingDirectory,
+                Arguments = args,
+                RedirectStandardError = true,
+                RedirectStandardOutput = true
+            };
+
+            process.Start();
+
+            if (!process.WaitForExit(TIMEOUT_MS))
+            {
+                // On timeout the process is left running and this text becomes the caller's result
+                // string.
+                resultList.Add("Process timed out");
+                return resultList;
+            }
+
+            // Reads every remaining line; callers use just the first.
+            while (process.StandardOutput.EndOfStream == false)
+            {
+                resultList.Add(process.StandardOutput.ReadLine());
+            }
+
+            return resultList;
+        }
+    }
+}
