@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using System.Web;
@@ -80,7 +81,7 @@ namespace TELVOVIO.Native.DesktopApp
             AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
 
 
-            Stack<string> argsStack = new Stack<string>(args);
+            Stack<string> argsStack = new Stack<string>(args.Reverse()); // the first argument on top
             bool debug = false;
 
             if (argsStack.Count > 0)
@@ -109,9 +110,10 @@ namespace TELVOVIO.Native.DesktopApp
 
                     if (command != null)
                     {
+                        Task statusUpdate = Task.CompletedTask;
                         if (_updateStatusAndPerformAction)
                         {
-                            UpdateStatusOnServer(command.Token); //send update request to server
+                            statusUpdate = UpdateStatusOnServer(command.Token); //send update request to server
                         }
 
                         if (command.Action == CommandAction.SelectFolder)
@@ -142,8 +144,9 @@ namespace TELVOVIO.Native.DesktopApp
                         }
                         else if (command.Action == CommandAction.InstallAppAction)
                         {
-                            UpdateStatusOnServer(command.Data["key"]);
+                            var keyUpdate = UpdateStatusOnServer(command.Data["key"]);
                             _loggerUtility.LogInfo("CheckApplicationInstalled feature is launching.");
+                            Task.WaitAny(Task.WhenAll(statusUpdate, keyUpdate)); // both posts must be made before the exit
                             Environment.Exit(0);
                         }
                         else if (command.Action == CommandAction.SendEmailAction)
@@ -308,10 +311,10 @@ namespace TELVOVIO.Native.DesktopApp
         }
 
 
-        private static void UpdateStatusOnServer(string key)
+        private static Task UpdateStatusOnServer(string key)
         {
             //Update NATIVE varification key
-            _jdHttpClient.JDPost(AppSettings.SetNativeAppStatusURL + @"/" + key, null);//do not wait for result
+            return _jdHttpClient.JDPost(AppSettings.SetNativeAppStatusURL + @"/" + key, null);//do not wait for result
         }
 
         #endregion

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace Fennotra.Native.Common.Models
+{
+    public class RequestInfo
+    {
+        public string Url { get; set; }
+        public Dictionary<string, string> Headers { get; set; }
+    }
+}
