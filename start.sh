@@ -12,7 +12,7 @@ PORT=${PORT:-5080}
 TOKEN=${TOKEN:-secret-token}
 mkdir -p "$RUN/app" "$RUN/bin" "$RUN/files" "$RUN/home/Documents"
 cp -r "$here/build/app/." "$RUN/app/"
-cp -r "$here/build/bin/." "$RUN/bin/"
+cp "$here/stubs/explorer.exe" "$RUN/bin/"
 link='\\?\'
 [ -L "$RUN/$link" ] || ln -s / "$RUN/$link"
 if ! (exec 3<>"/dev/tcp/127.0.0.1/$PORT") 2>/dev/null; then
