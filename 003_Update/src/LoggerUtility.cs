@@ -10,6 +10,7 @@ namespace Update
         public LoggerUtility(string installationFolder, string fileName)
         {
             this._logFile = Path.Combine(installationFolder, "Logs", $"{DateTime.Now.Date.ToString("yyyyMMdd")}.{fileName}.log");
+            Directory.CreateDirectory(Path.GetDirectoryName(this._logFile));
         }
 
         public void Log(string txt)
