@@ -7,7 +7,7 @@ using System.Windows.Forms;
 
 namespace TELVOVIO.Native.DesktopApp.Views.ExportDocument
 {
-    public partial class ExportDocumentForm : Form
+    public partial class ExportDocumentForm : DocumentJobForm
     {
         private readonly IDocumentService _documentService;
         private readonly IHubService _hubService;

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 
 namespace TELVOVIO.Native.DesktopApp.Views.OpenDocument
 {
-    public partial class CheckoutForm : Form
+    public partial class CheckoutForm : DocumentJobForm
     {
         private readonly IDocumentService _documentService;
         private readonly IHostingServiceEx _hostingService;

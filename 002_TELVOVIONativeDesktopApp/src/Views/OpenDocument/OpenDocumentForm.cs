@@ -7,7 +7,7 @@ using System.Windows.Forms;
 
 namespace TELVOVIO.Native.DesktopApp.Views.OpenDocument
 {
-    public partial class OpenDocumentForm : Form
+    public partial class OpenDocumentForm : DocumentJobForm
     {
         private readonly IDocumentService _documentService;
         private readonly IHostingServiceEx _hostingService;

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 
 namespace TELVOVIO.Native.DesktopApp.Views.SelectFolder
 {
-    public partial class SelectFolderForm : Form
+    public partial class SelectFolderForm : DocumentJobForm
     {
         private readonly IDocumentService _documentService;
         private readonly IHubService _hubService;

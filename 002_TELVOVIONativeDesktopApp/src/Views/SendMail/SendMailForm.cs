@@ -7,7 +7,7 @@ using System.Windows.Forms;
 
 namespace TELVOVIO.Native.DesktopApp.Views.SendMail
 {
-    public partial class SendMailForm : Form
+    public partial class SendMailForm : DocumentJobForm
     {
         private readonly IDocumentService _documentService;
         private readonly IHostingServiceEx _hostingService;
