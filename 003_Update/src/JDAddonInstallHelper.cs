@@ -65,8 +65,14 @@ namespace Update
         private void UnRegisterJDAUriScheme()
         {
             RegistryKey rk = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Classes", true);
-            rk.DeleteSubKeyTree(JDAddonInstallHelper.FennotraNativeAppLinking);
-            rk.Close();
+            try
+            {
+                rk.DeleteSubKeyTree(JDAddonInstallHelper.FennotraNativeAppLinking);
+            }
+            finally
+            {
+                rk.Close();
+            }
         }
 
         public void RemoveRegistryEntries()
@@ -94,11 +100,11 @@ namespace Update
             }
             catch (FileNotFoundException)
             {
-                throw;
+                return null;
             }
             catch (DirectoryNotFoundException)
             {
-                throw;
+                return null;
             }
             catch (Exception)
             {

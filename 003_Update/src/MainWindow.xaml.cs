@@ -184,9 +184,8 @@ namespace Update
 
                 var verKey = "Version:";
                 // The version comes from the "Version:" line of the local list after the update;
-                // for "Version: 2.1" this gives " 2.1" with the space left in, since Trim runs
-                // before Substring.
-                var version = File.ReadAllLines(Path.Combine(AppDir, "_repository.list")).FirstOrDefault(line => line.StartsWith(verKey)).Trim().Substring(verKey.Length);
+                // "Version: 2.1" gives "2.1".
+                var version = File.ReadAllLines(Path.Combine(AppDir, "_repository.list")).FirstOrDefault(line => line.StartsWith(verKey)).Substring(verKey.Length).Trim();
                 var jdInstaller = new UpdateUninstall(DISPLAY_NAME, AppDir);
                 // Existing uninstall entries are removed before the version is written.
                 jdInstaller.DeleteAllUninstalls();

@@ -52,7 +52,9 @@ namespace Update
                         {
                             keysToDelete.Add(UNINSTALL_KEY + @"\" + subkeyName);
                         }
+                        hSubSubKey?.Close();
                     }
+                    hSubKey.Close();
                 }
             }
             return keysToDelete;
@@ -85,6 +87,8 @@ namespace Update
                 hLocalKey.SetValue("DisplayVersion", version, RegistryValueKind.String);
                 hLocalKey.SetValue("EstimatedSize", size, RegistryValueKind.DWord);
             }
+
+            hLocalKey.Close();
 
             // Delete any per-user registration
             DeleteUninstall(Registry.CurrentUser);

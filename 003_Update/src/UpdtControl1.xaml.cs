@@ -49,9 +49,9 @@ namespace Update
             }
             else
             {
-                string serverVersion = _mw.ServerRepoList.FirstOrDefault(line => line.StartsWith(verKey)).Substring(verKey.Length);
+                string serverVersion = _mw.ServerRepoList.FirstOrDefault(line => line.StartsWith(verKey))?.Substring(verKey.Length);
 
-                res = serverVersion != _curVersion;
+                res = serverVersion != null && serverVersion != _curVersion;
 
                 lblText3.Content = res ? "Server  Version: " + serverVersion : "No updates";
             }

@@ -56,7 +56,8 @@ namespace Update
                 }
                 catch (Exception)
                 {
-
+                    // Archives left from an earlier run must not be installed with the new ones.
+                    throw;
                 }
                 MovePrBar();
                 Directory.CreateDirectory(System.IO.Path.Combine(installationFolder, "Logs"));
@@ -92,6 +93,20 @@ namespace Update
 
                             log(string.Format("Decoding '{0}'", fname));
                             FileCoder_DecryptNoPwd(encFilePath, zipFilePath);
+                            if (!File.Exists(zipFilePath))
+                            {
+                                // The package stays out of the new list, so the next update installs it.
+                                log(string.Format("*** Error decoding '{0}'", fname));
+                                res = false;
+                                for (int h = 0; h < mw.ServerRepoList.Length; h++)
+                                {
+                                    if (mw.ServerRepoList[h] == updateLine)
+                                        mw.ServerRepoList[h] = "";
+                                    else if (mw.ServerRepoList[h].StartsWith("Version:"))
+                                        mw.ServerRepoList[h] = "Version: corrupted.";
+                                }
+                                continue;
+                            }
                             log(string.Format("Decoding '{0}' - done", fname));
                             MovePrBar();
                         }
@@ -200,7 +215,7 @@ namespace Update
                 // Grant access
                 GrantDirAccess(installationFolder, FileSystemRights.ReadAndExecute);
                 GrantDirAccess(System.IO.Path.GetDirectoryName(this._logFile), FileSystemRights.FullControl);
-                GrantFileAccess(System.IO.Path.Combine(installationFolder, "Fennotra Construction Tools.exe"), FileSystemRights.FullControl);
+                GrantFileAccess(System.IO.Path.Combine(installationFolder, "Fennotra Construction Tools.exe"), FileSystemRights.ReadAndExecute);
             }
             catch (Exception ex)
             {

@@ -55,6 +55,17 @@ namespace Fennotra.Tests
         }
 
         [Fact]
+        public void LinkRegistrationWithoutTheSettingsFileIsSkipped()
+        {
+            Assert.False(File.Exists(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
+                JDAddonInstallHelper.ApplicationCofigFile)));
+
+            new JDAddonInstallHelper().AddRegistryEntries();
+
+            Assert.Null(Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Classes\jct"));
+        }
+
+        [Fact]
         public void LoggerWritesTheDaysUpdateLogInTheLogsFolder()
         {
             string appDir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
