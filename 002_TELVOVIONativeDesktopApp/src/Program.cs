@@ -314,7 +314,7 @@ namespace TELVOVIO.Native.DesktopApp
         private static Task UpdateStatusOnServer(string key)
         {
             //Update NATIVE varification key
-            return _jdHttpClient.JDPost(AppSettings.SetNativeAppStatusURL + @"/" + key, null);//do not wait for result
+            return _jdHttpClient.JDPost(AppSettings.SetNativeAppStatusURL + @"/" + key, null);//the caller decides whether to wait for the result
         }
 
         #endregion

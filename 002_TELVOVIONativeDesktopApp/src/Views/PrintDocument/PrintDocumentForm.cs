@@ -5,6 +5,7 @@ using Fennotra.Native.Common.Desktop.Interfaces;
 using Fennotra.Native.Common.Desktop.Services;
 using Fennotra.Native.Common.Interfaces;
 using System;
+using System.Collections.Concurrent;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Linq;
@@ -113,8 +114,16 @@ namespace TELVOVIO.Native.DesktopApp.Views.PrintDocument
                                                             async tempFilePath => //onSuccess
                                                             {
                                                                 string printFolder = _hostingService.GetJDPrintFolder();
-                                                                SetupPrintDirectory(printFolder);
-                                                                await ExtractFilesToDirAsync(printFolder, tempFilePath);
+                                                                bool printFolderReady = SetupPrintDirectory(printFolder);
+                                                                // Without a renewed, writable Print folder no file is extracted, and nothing is printed.
+                                                                if (await ExtractFilesToDirAsync(printFolderReady ? printFolder : null, tempFilePath) == 0)
+                                                                {
+                                                                    printFileLabel.Text = "Printing file(s) operation is aborted.";
+                                                                    quitBtn.Visible = true;
+                                                                    _notifyIcon.Visible = false;
+                                                                    _hostingService.CloseApplication();
+                                                                    return;
+                                                                }
 
                                                                 progressBar1.Value = progressBar1.Maximum;
                                                                 printFileLabel.Text = "Files are read successfully.";
@@ -149,7 +158,7 @@ namespace TELVOVIO.Native.DesktopApp.Views.PrintDocument
                                                             });
         }
 
-        private void SetupPrintDirectory(string printFolder)
+        private bool SetupPrintDirectory(string printFolder)
         {
             try
             {
@@ -159,10 +168,12 @@ namespace TELVOVIO.Native.DesktopApp.Views.PrintDocument
                 }
 
                 _hostingService.CreateDirctory(printFolder);
+                return true;
             }
             catch (Exception ex)
             {
                 _loggerUtility.Error(ex);
+                return false;
             }
 
         }
@@ -210,7 +221,7 @@ namespace TELVOVIO.Native.DesktopApp.Views.PrintDocument
             // ** do not change the format **
             if (printSettings.StartsWith("{") && printSettings.EndsWith("}"))
             {
-                PrintDocsInBatch(documentsToPrint, printSettings);
+                await PrintDocsInBatch(documentsToPrint, printSettings);
 
                 await _hostingService.PutTaskDelay(5000); //putting delay to avoid repeating updates on similar request via Hubservice
 
@@ -234,17 +245,19 @@ namespace TELVOVIO.Native.DesktopApp.Views.PrintDocument
             }
         }
 
-        private void PrintDocsInBatch(string[] documentsToPrint, string printSettings)
+        private Task PrintDocsInBatch(string[] documentsToPrint, string printSettings)
         {
             var parallelOptions = new ParallelOptions();
 
             parallelOptions.MaxDegreeOfParallelism = BATCH_SIZE;
+            var statusUpdates = new ConcurrentBag<Task>();
 
-            Parallel.ForEach(documentsToPrint, parallelOptions, async (printFilePath) =>
+            Parallel.ForEach(documentsToPrint, parallelOptions, (printFilePath) =>
             {
                 string status = _printApi.PrintFile(printFilePath, printSettings);
-                await UpdatePrintDocumentStatus(printFilePath, status);
+                statusUpdates.Add(UpdatePrintDocumentStatus(printFilePath, status));
             });
+            return Task.WhenAll(statusUpdates);
         }
 
 
