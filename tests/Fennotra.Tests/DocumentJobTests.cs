@@ -1,4 +1,6 @@
 using System.IO;
+using System.Windows.Forms;
+using Fennotra.Native.Common.Desktop.Services;
 using Xunit;
 
 namespace Fennotra.Tests
@@ -77,6 +79,21 @@ namespace Fennotra.Tests
                 Assert.Equal("local change", File.ReadAllText(checkedOut));
                 Assert.Contains("Kept the local copy", run.HelperLog);
             }
+        }
+
+        [Fact]
+        public void PromptWithAnOwnerThatIsNotAFormIsShownWithoutIt()
+        {
+            var answer = new DailogServiceEx().ShowPrompt("plan.dwg is already checked out. Replace it with the server's copy?",
+                "Checkout", () => { }, "Replace", () => { }, "Keep", new NativeWindow());
+            HelperRun.WaitFor(() =>
+            {
+                Application.DoEvents();
+                HelperRun.Xdotool("key Return");
+                return answer.IsCompleted;
+            });
+
+            Assert.Equal(DialogResult.OK, answer.Result);
         }
     }
 }

@@ -27,13 +27,10 @@ namespace Fennotra.Native.Common.Desktop.Services
 
         public async Task ShowMessageBox(string message, IWin32Window owner = null)
         {
-            // With no owner, the box is shown without a parent window; either way it runs on a
-            // thread-pool thread.
+            // With an owner, the box is shown on the caller's thread, which is the owner's; with no
+            // owner, it is shown without a parent window on a thread-pool thread.
             if (owner != null)
-                await Task.Run(() =>
-                {
-                    return MessageBox.Show(owner, message);
-                });
+                MessageBox.Show(owner, message);
             else
                 await Task.Run(() =>
                 {
@@ -95,17 +92,15 @@ namespace Fennotra.Native.Common.Desktop.Services
             prompt.AcceptButton = confirmation;
             prompt.CancelButton = cancel;
 
-            // Only an owner that is a Form parents the dialog; the cast throws for any other
-            // IWin32Window.
-            if (owner != null)
-                if ((Form) owner is Form form)
-                    return await Task.Run(() =>
-                    {
-                        return prompt.ShowDialog(owner);
-                    });
+            // Only an owner that is a Form parents the dialog, shown on the caller's thread, which is
+            // the owner's; any other IWin32Window is left out. The prompt is disposed once closed.
+            if (owner is Form)
+                using (prompt)
+                    return prompt.ShowDialog(owner);
             return await Task.Run(() =>
             {
-                return prompt.ShowDialog();
+                using (prompt)
+                    return prompt.ShowDialog();
             });
         }
     }
