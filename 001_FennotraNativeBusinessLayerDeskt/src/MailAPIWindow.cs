@@ -99,6 +99,7 @@ namespace Fennotra.Native.BusinessLayer.Desktop.Services
             };
 
             appProcess.Start();
+            appProcess.Dispose();
 
             return 0;
 

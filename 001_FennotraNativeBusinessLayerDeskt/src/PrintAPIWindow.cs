@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Fennotra.Native.BusinessLayer.Services;
@@ -46,8 +47,9 @@ namespace Fennotra.Native.BusinessLayer.Desktop.Services
                     resultString = result.First();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                _loggerUtility.Error(ex);
             }
 
             return resultString;
@@ -80,16 +82,17 @@ namespace Fennotra.Native.BusinessLayer.Desktop.Services
                     _loggerUtility.LogDebug(log);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                _loggerUtility.Error(ex);
             }
 
             return resultString;
         }
 
         /// <summary>
-        /// Only standard output is read, and only after exit; a utility that fills the redirected
-        /// error or output pipe can block and then hit the one-minute timeout.
+        /// Both redirected pipes are read while the utility runs, so a full pipe cannot block it;
+        /// a utility still running after one minute is stopped.
         /// </summary>
         private List<string> RunProcessWithOutputAndTimeout(string args)
         {
@@ -112,21 +115,27 @@ namespace Fennotra.Native.BusinessLayer.Desktop.Services
             };
 
             process.Start();
+            var output = process.StandardOutput.ReadToEndAsync();
+            process.StandardError.ReadToEndAsync();
 
             if (!process.WaitForExit(TIMEOUT_MS))
             {
-                // On timeout the process is left running and this text becomes the caller's result
+                // On timeout the process is stopped and this text becomes the caller's result
                 // string.
+                process.Kill();
+                process.Dispose();
                 resultList.Add("Process timed out");
                 return resultList;
             }
 
-            // Reads every remaining line; callers use just the first.
-            while (process.StandardOutput.EndOfStream == false)
+            // Reads every line; callers use just the first.
+            var reader = new StringReader(output.Result);
+            while (reader.Peek() >= 0)
             {
-                resultList.Add(process.StandardOutput.ReadLine());
+                resultList.Add(reader.ReadLine());
             }
 
+            process.Dispose();
             return resultList;
         }
     }
