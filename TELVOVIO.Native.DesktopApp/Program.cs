@@ -65,7 +65,7 @@ namespace TELVOVIO.Native.DesktopApp
 
         #endregion
 
-        static IDialogServiceEx _dailogService { get; set; } = new DailogServiceEx();
+        static IDialogServiceEx _dialogService { get; set; } = new DialogServiceEx();
 
         private static IHubService _hubService { get; set; }
 
@@ -174,7 +174,7 @@ namespace TELVOVIO.Native.DesktopApp
                             var checkoutDocInfo = _serializationUtilities.Deserialize<CheckoutDocInfo>(dataJsonStr, true);
 
                             Application.Run(new CheckoutForm(_documentService, _hostingService, checkoutDocInfo,
-                                            _dailogService, _fileOperationUtility, _loggerUtility));
+                                            _dialogService, _fileOperationUtility, _loggerUtility));
 
                         }
                         else if (command.Action == CommandAction.RetrievalOptimumUniversalizedFileFormatDocument)
@@ -188,7 +188,7 @@ namespace TELVOVIO.Native.DesktopApp
                             var openDocumentInfo = _serializationUtilities.Deserialize<OpenDocumentInfo>(dataJsonStr, true);
 
                             Application.Run(new OpenDocumentForm(_documentService, _hostingService, openDocumentInfo,
-                                            _dailogService, _fileOperationUtility, _loggerUtility));
+                                            _dialogService, _fileOperationUtility, _loggerUtility));
 
                         }
                         else if (command.Action == CommandAction.PrintDocument)
@@ -263,7 +263,7 @@ namespace TELVOVIO.Native.DesktopApp
             _compressionUtility = new CompressionUtility(_hostingService, _fileOperationUtility);
             _documentService = new DocumentServiceEx(_jdHttpClient, _hostingService, _loggerUtility, _fileOperationUtility);
             _hubService = new HubService(_jdHttpClient, _serializationUtilities);
-            _mailApi = new MailAPIWindow(_dailogService, _hostingService);
+            _mailApi = new MailAPIWindow(_dialogService, _hostingService);
             _printApi = new PrintAPIWindow(_hostingService, _loggerUtility);
 
             if (command.ParameterFromServer)
@@ -324,8 +324,8 @@ namespace TELVOVIO.Native.DesktopApp
 
         private static void Application_ThreadException(object sender, System.Threading.ThreadExceptionEventArgs e)
         {
-            _dailogService.ShowMessageBox(e.Exception.Message);
-            _dailogService.ShowMessageBox(e.Exception.StackTrace);
+            _dialogService.ShowMessageBox(e.Exception.Message);
+            _dialogService.ShowMessageBox(e.Exception.StackTrace);
 
             if (_loggerUtility != null)
                 _loggerUtility.Error(e.Exception);
@@ -333,8 +333,8 @@ namespace TELVOVIO.Native.DesktopApp
 
         private static void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
         {
-            _dailogService.ShowMessageBox((e.ExceptionObject as Exception).Message);
-            _dailogService.ShowMessageBox((e.ExceptionObject as Exception).StackTrace);
+            _dialogService.ShowMessageBox((e.ExceptionObject as Exception).Message);
+            _dialogService.ShowMessageBox((e.ExceptionObject as Exception).StackTrace);
 
             if (_loggerUtility != null)
                 _loggerUtility.Error(e.ExceptionObject as Exception);
@@ -344,7 +344,7 @@ namespace TELVOVIO.Native.DesktopApp
 
         private static void ShowApplicationInstalled()
         {
-            new DailogServiceEx().ShowMessageBox("Application is Installed").GetAwaiter().GetResult();
+            new DialogServiceEx().ShowMessageBox("Application is Installed").GetAwaiter().GetResult();
             Environment.Exit(0);
         }
     }

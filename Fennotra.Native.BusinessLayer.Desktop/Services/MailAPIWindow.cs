@@ -9,14 +9,14 @@ namespace Fennotra.Native.BusinessLayer.Desktop.Services
 {
     public class MailAPIWindow : MailApi
     {
-        private IDialogServiceEx _dailogService;
+        private IDialogServiceEx _dialogService;
         private IHostingServiceEx _hostingService;
         // this is important for writing to file and readint back in SendMail.exe
         private string _divider = "_______  (d  i  v  i  d  e  r)  ______";//non-latin character are not supported
 
-        public MailAPIWindow(IDialogServiceEx dailogService, IHostingServiceEx hostingService)
+        public MailAPIWindow(IDialogServiceEx dialogService, IHostingServiceEx hostingService)
         {
-            _dailogService = dailogService;
+            _dialogService = dialogService;
             _hostingService = hostingService;
         }
 

@@ -48,7 +48,7 @@ namespace Fennotra.Native.BusinessLayer.Services
         {
             return Download(remoteFileName, onTotalLength, onProgress, tempFilePath =>
             {
-                _hostingService.CreateDirctory(GetFilePath(folderPath));
+                _hostingService.CreateDirectory(GetFilePath(folderPath));
                 string filePath = _hostingService.PathCombine(folderPath, _hostingService.GetFileName(remoteFileName));
                 _fileOperationUtility.MoveFile(tempFilePath, GetFilePath(filePath));
                 return onSuccess(filePath);

@@ -15,6 +15,6 @@ namespace Fennotra.Native.Common.Desktop.Interfaces
         /// The result is OK when the prompt is accepted and Cancel when it is rejected.
         /// </summary>
         Task<DialogResult> ShowPrompt(string text, string caption, Action onAccept, string acceptString, Action onReject,
-            string rejectSting, IWin32Window owner = null);
+            string rejectString, IWin32Window owner = null);
     }
 }

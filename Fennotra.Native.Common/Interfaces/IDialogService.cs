@@ -11,6 +11,6 @@ namespace Fennotra.Native.Common.Interfaces
         Task ShowMessageBox(string message);
 
         Task<int> ShowPrompt(string text, string caption, Action onAccept, string acceptString, Action onReject,
-            string rejectSting);
+            string rejectString);
     }
 }

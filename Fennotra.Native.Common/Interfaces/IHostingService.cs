@@ -14,7 +14,7 @@ namespace Fennotra.Native.Common.Interfaces
         Task PutTaskDelay(int milliseconds);
         bool DirectoryExists(string dirPath);
         void DeleteDirectory(string dirPath);
-        void CreateDirctory(string dirPath);
+        void CreateDirectory(string dirPath);
         void DeleteFile(string filePath);
         string[] ReadDirectory(string dirPath);
         void StartProcess(string filePathWithExt);

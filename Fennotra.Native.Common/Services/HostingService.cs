@@ -45,7 +45,7 @@ namespace Fennotra.Native.Common.Services
             Directory.Delete(dirPath, true);
         }
 
-        public void CreateDirctory(string dirPath)
+        public void CreateDirectory(string dirPath)
         {
             Directory.CreateDirectory(dirPath);
         }

@@ -29,7 +29,7 @@ namespace Fennotra.Native.Common.Utilities
                     foreach (ZipArchiveEntry entry in archive.Entries)
                     {
                         string entryPath = _hostingService.PathCombine(folderPath, entry.FullName);
-                        _hostingService.CreateDirctory(Path.GetDirectoryName(entryPath));
+                        _hostingService.CreateDirectory(Path.GetDirectoryName(entryPath));
                         if (string.IsNullOrEmpty(entry.Name))
                         {
                             continue; // a folder entry

@@ -16,7 +16,7 @@ namespace Fennotra.Native.Common.Utilities
         public LoggerUtility(string installationFolder, string appName, IHostingService hostingService, bool debug)
         {
             string logsFolder = hostingService.PathCombine(installationFolder, "Logs");
-            hostingService.CreateDirctory(logsFolder);
+            hostingService.CreateDirectory(logsFolder);
             _logFile = hostingService.PathCombine(logsFolder, $"{DateTime.Now.Date.ToString("yyyyMMdd")}.{appName}.log");
             _debug = debug;
         }

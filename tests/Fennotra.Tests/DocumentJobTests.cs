@@ -84,7 +84,7 @@ namespace Fennotra.Tests
         [Fact]
         public void PromptWithAnOwnerThatIsNotAFormIsShownWithoutIt()
         {
-            var answer = new DailogServiceEx().ShowPrompt("plan.dwg is already checked out. Replace it with the server's copy?",
+            var answer = new DialogServiceEx().ShowPrompt("plan.dwg is already checked out. Replace it with the server's copy?",
                 "Checkout", () => { }, "Replace", () => { }, "Keep", new NativeWindow());
             HelperRun.WaitFor(() =>
             {

@@ -13,21 +13,21 @@ namespace TELVOVIO.Native.DesktopApp.Views.OpenDocument
         private readonly IDocumentService _documentService;
         private readonly IHostingServiceEx _hostingService;
         private readonly CheckoutDocInfo _checkoutDocInfo;
-        private readonly IDialogServiceEx _dailogService;
+        private readonly IDialogServiceEx _dialogService;
         private readonly IFileOperationUtility _fileOperationUtility;
         private readonly ILoggerUtility _loggerUtility;
 
         public CheckoutForm(IDocumentService documentService,
                             IHostingServiceEx hostingService,
                             CheckoutDocInfo checkoutDocInfo,
-                            IDialogServiceEx dailogService,
+                            IDialogServiceEx dialogService,
                             IFileOperationUtility fileOperationUtility,
                             ILoggerUtility loggerUtility)
         {
             _documentService = documentService;
             _hostingService = hostingService;
             _checkoutDocInfo = checkoutDocInfo;
-            _dailogService = dailogService;
+            _dialogService = dialogService;
             _fileOperationUtility = fileOperationUtility;
             _loggerUtility = loggerUtility;
 
@@ -52,7 +52,7 @@ namespace TELVOVIO.Native.DesktopApp.Views.OpenDocument
 
             if (_fileOperationUtility.FileExists(filePath))
             {
-                var answer = await _dailogService.ShowPrompt($"{_hostingService.GetFileName(filePath)} is already checked out. Replace it with the server's copy?",
+                var answer = await _dialogService.ShowPrompt($"{_hostingService.GetFileName(filePath)} is already checked out. Replace it with the server's copy?",
                     "Checkout", () => { }, "Replace", () => { }, "Keep");
                 if (answer != DialogResult.OK)
                 {
@@ -68,7 +68,7 @@ namespace TELVOVIO.Native.DesktopApp.Views.OpenDocument
                 OpenForEdit,
                 async error => // onError
                 {
-                    await _dailogService.ShowMessageBox(error.Contains("(401) Unauthorized")
+                    await _dialogService.ShowMessageBox(error.Contains("(401) Unauthorized")
                         ? "Authorization Failed : Please sign-in and try again to checkout document."
                         : error);
                     _hostingService.CloseApplication();
@@ -84,7 +84,7 @@ namespace TELVOVIO.Native.DesktopApp.Views.OpenDocument
             catch (Exception ex)
             {
                 _loggerUtility.Error(ex);
-                await _dailogService.ShowMessageBox($"{filePath} cannot be opened for editing: {ex.Message}");
+                await _dialogService.ShowMessageBox($"{filePath} cannot be opened for editing: {ex.Message}");
             }
 
             _hostingService.CloseApplication();

@@ -12,21 +12,21 @@ namespace TELVOVIO.Native.DesktopApp.Views.OpenDocument
         private readonly IDocumentService _documentService;
         private readonly IHostingServiceEx _hostingService;
         private readonly OpenDocumentInfo _openDocumentInfo;
-        private readonly IDialogServiceEx _dailogService;
+        private readonly IDialogServiceEx _dialogService;
         private readonly IFileOperationUtility _fileOperationUtility;
         private readonly ILoggerUtility _loggerUtility;
 
         public OpenDocumentForm(IDocumentService documentService,
                                 IHostingServiceEx hostingService,
                                 OpenDocumentInfo openDocumentInfo,
-                                IDialogServiceEx dailogService,
+                                IDialogServiceEx dialogService,
                                 IFileOperationUtility fileOperationUtility,
                                 ILoggerUtility loggerUtility)
         {
             _documentService = documentService;
             _hostingService = hostingService;
             _openDocumentInfo = openDocumentInfo;
-            _dailogService = dailogService;
+            _dialogService = dialogService;
             _fileOperationUtility = fileOperationUtility;
             _loggerUtility = loggerUtility;
 
@@ -55,14 +55,14 @@ namespace TELVOVIO.Native.DesktopApp.Views.OpenDocument
                     catch (Exception ex)
                     {
                         _loggerUtility.Error(ex);
-                        await _dailogService.ShowMessageBox($"{filePath} cannot be opened: {ex.Message}");
+                        await _dialogService.ShowMessageBox($"{filePath} cannot be opened: {ex.Message}");
                     }
 
                     _hostingService.CloseApplication();
                 },
                 async error => // onError
                 {
-                    await _dailogService.ShowMessageBox(error.Contains("(401) Unauthorized")
+                    await _dialogService.ShowMessageBox(error.Contains("(401) Unauthorized")
                         ? "Authorization Failed : Please sign-in and try again to open document."
                         : error);
                     _hostingService.CloseApplication();

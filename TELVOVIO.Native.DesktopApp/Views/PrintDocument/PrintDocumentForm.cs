@@ -167,7 +167,7 @@ namespace TELVOVIO.Native.DesktopApp.Views.PrintDocument
                     _hostingService.DeleteDirectory(printFolder);
                 }
 
-                _hostingService.CreateDirctory(printFolder);
+                _hostingService.CreateDirectory(printFolder);
                 return true;
             }
             catch (Exception ex)

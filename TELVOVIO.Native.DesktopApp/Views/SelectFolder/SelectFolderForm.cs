@@ -53,7 +53,7 @@ namespace TELVOVIO.Native.DesktopApp.Views.SelectFolder
             tbErrorMessage.Visible = false;
 
             string downloadsFolder = _hostingService.GetJDDownloadsFolder();
-            _hostingService.CreateDirctory(downloadsFolder);
+            _hostingService.CreateDirectory(downloadsFolder);
 
             string folderPath;
             using (var dialog = new FolderBrowserDialog { SelectedPath = downloadsFolder })

@@ -56,7 +56,7 @@ namespace TELVOVIO.Native.DesktopApp.Views.SendMail
                 async tempFilePath => //onSuccess
                 {
                     string attachmentsFolder = _hostingService.PathCombine(_hostingService.GetTempPath(), _hostingService.GUID());
-                    _hostingService.CreateDirctory(attachmentsFolder);
+                    _hostingService.CreateDirectory(attachmentsFolder);
                     await _compressionUtility.ExtractArchive(attachmentsFolder, tempFilePath);
                     _hostingService.DeleteFile(tempFilePath);
 

@@ -7,11 +7,11 @@ namespace Fennotra.Native.Common.Services
     /// <summary>
     /// Base of each platform's dialog service.
     /// </summary>
-    public abstract class DailogService : IDialogService
+    public abstract class DialogService : IDialogService
     {
         public abstract Task ShowMessageBox(string message);
 
         public abstract Task<int> ShowPrompt(string text, string caption, Action onAccept, string acceptString,
-            Action onReject, string rejectSting);
+            Action onReject, string rejectString);
     }
 }

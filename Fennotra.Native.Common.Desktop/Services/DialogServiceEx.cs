@@ -10,7 +10,7 @@ namespace Fennotra.Native.Common.Desktop.Services
     /// Desktop dialog service that adds an optional owner window to message boxes and accept/reject
     /// prompts.
     /// </summary>
-    public class DailogServiceEx : DailogService, IDialogServiceEx
+    public class DialogServiceEx : DialogService, IDialogServiceEx
     {
         public override async Task ShowMessageBox(string message)
         {
@@ -18,11 +18,11 @@ namespace Fennotra.Native.Common.Desktop.Services
         }
 
         public override async Task<int> ShowPrompt(string text, string caption, Action onAccept, string acceptString,
-            Action onReject, string rejectSting)
+            Action onReject, string rejectString)
         {
             // The cast is needed because the base contract returns an int, while the overload
             // returns a DialogResult (OK or Cancel).
-            return (int) await ShowPrompt(text, caption, onAccept, acceptString, onReject, rejectSting, null);
+            return (int) await ShowPrompt(text, caption, onAccept, acceptString, onReject, rejectString, null);
         }
 
         public async Task ShowMessageBox(string message, IWin32Window owner = null)
@@ -39,7 +39,7 @@ namespace Fennotra.Native.Common.Desktop.Services
         }
 
         public async Task<DialogResult> ShowPrompt(string text, string caption, Action onAccept, string acceptString,
-            Action onReject, string rejectSting, IWin32Window owner = null)
+            Action onReject, string rejectString, IWin32Window owner = null)
         {
             // ControlBox is false, so the prompt can only be closed by one of its two buttons or
             // by Enter/Esc.
@@ -55,7 +55,7 @@ namespace Fennotra.Native.Common.Desktop.Services
             var textLabel = new Label {Left = 50, Top = 20, Text = text, Width = 400, Height = 100, AutoSize = false};
             var cancel = new Button
             {
-                Text = rejectSting,
+                Text = rejectString,
                 Left = 290,
                 Width = 75,
                 Top = 70,
