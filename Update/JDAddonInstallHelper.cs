@@ -12,8 +12,8 @@ namespace Update
         public const string AppName = "Fennotra Construction Tools";
         public const string FennotraNativeAppDirectory = "JDNativeApplication";
         public const string JDNativeAppName = "Fennotra Construction Tools.exe";//relative
-        public const string ApplicationCofigFile = @"Fennotra Software\Applications.cfg";
-        public const string RespositoryFile = "_repository.list";
+        public const string ApplicationConfigFile = @"Fennotra Software\Applications.cfg";
+        public const string RepositoryFile = "_repository.list";
         public const string UpdateExe = "Update.exe";
         public const string UninstallerExe = "Uninstall.exe";
         public const string JNATemp = "~JNA~Tmp";
@@ -28,14 +28,14 @@ namespace Update
 
         public void AddRegistryEntries()
         {
-            string javaDesktopInstallPath = GetJDNativeAppInstalledPath();
-            if (string.IsNullOrEmpty(javaDesktopInstallPath))
+            string jdNativeAppInstallPath = GetJDNativeAppInstalledPath();
+            if (string.IsNullOrEmpty(jdNativeAppInstallPath))
             {
                 Console.WriteLine("Fennotra Construction Tools is not installed");
                 return;
             }
 
-            RegisterJDAUriScheme(javaDesktopInstallPath);
+            RegisterJDAUriScheme(jdNativeAppInstallPath);
         }
 
         protected static void RegisterJDAUriScheme(string jdNativeAppInstallPath)
@@ -91,7 +91,7 @@ namespace Update
 
         private static IList<string> GetFennotraApplicationsPathInfo()
         {
-            string appCfgFilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), ApplicationCofigFile);
+            string appCfgFilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), ApplicationConfigFile);
 
             List<string> pathLines = null;
             try
@@ -105,10 +105,6 @@ namespace Update
             catch (DirectoryNotFoundException)
             {
                 return null;
-            }
-            catch (Exception)
-            {
-                throw;
             }
 
             return pathLines;

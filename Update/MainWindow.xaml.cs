@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Threading;
 
 namespace Update
@@ -48,20 +47,18 @@ namespace Update
                 AutoUpdate = true;
             }
 
-            TmpDir = Path.Combine(System.IO.Path.GetTempPath(), "~JNA~Tmp");
+            TmpDir = Path.Combine(Path.GetTempPath(), "~JNA~Tmp");
 
-            LocalRepoList = new List<string>();
-
-            var mtxPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"Fennotra Software\Applications.cfg");
-            if (File.Exists(mtxPath) && File.Exists(mtxPath))
+            var appCfgFilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"Fennotra Software\Applications.cfg");
+            if (File.Exists(appCfgFilePath))
             {
-                foreach (var line in File.ReadAllLines(mtxPath))
+                foreach (var line in File.ReadAllLines(appCfgFilePath))
                 {
                     // Splitting into at most two parts keeps any further '=' inside the value, so
                     // "JDNativeApplication=C:\A=B" gives "C:\A=B".
                     var parts = line.Split(new [] { '=' }, 2);
                     // The first matching line wins; later duplicates are ignored.
-                    if (parts.Count() > 1 && parts[0].Trim()  == "JDNativeApplication")
+                    if (parts.Length > 1 && parts[0].Trim()  == "JDNativeApplication")
                     {
                         AppDir = parts[1].Trim();
                         break;
@@ -93,14 +90,13 @@ namespace Update
                 }
             }
 
-            var upd1 = (UpdtControl1)MainGrid.Children.Cast<UIElement>().First(elem => elem is UpdtControl1);
-            upd1.Init(this);
+            updtControl1.Init(this);
             
             DoEvents();
-            ServerRepoList = upd1.GetServerRepoList();
+            ServerRepoList = updtControl1.GetServerRepoList();
             // Next stays disabled unless the server version was obtained; in unattended mode the
             // same result decides between updating and closing.
-            bool setServerVersion = upd1.SetServerVersion();
+            bool setServerVersion = updtControl1.SetServerVersion();
             btnNext.IsEnabled = setServerVersion;
             DoEvents();
             if (AutoUpdate)
@@ -153,10 +149,9 @@ namespace Update
         /// </summary>
         private void NextStep()
         {
-            var lblTop = (Label)MainGrid.FindName("lblHeader");
             updtControl1.Visibility = Visibility.Collapsed;
             updtControl2.Visibility = Visibility.Visible;
-            lblTop.Content = "Updating Fennotra Construction Tools";
+            lblHeader.Content = "Updating Fennotra Construction Tools";
             btnNext.IsEnabled = false;
             List<string> repoTasks = new List<string>();
             foreach (string repoName in ServerRepoList)
@@ -175,7 +170,7 @@ namespace Update
 
             updtControl2.Visibility = Visibility.Collapsed;
             updtControl1.Visibility = Visibility.Visible;
-            lblTop.Content = "Completing Updates";
+            lblHeader.Content = "Completing Updates";
             if (bSuccess)
             {
                 updtControl1.lblText1.Content = "Click Finish to exit Fennotra Construction Tools Wizard.";
@@ -198,7 +193,6 @@ namespace Update
                 updtControl1.lblText3.Content = " Please see log in installation folder and/or try update again.";
             }
 
-            var btnClose = (Button)MainGrid.FindName("btnClose");
             btnClose.Content = "Finish";
 
             btnNext.Visibility = Visibility.Collapsed;

@@ -25,7 +25,6 @@ namespace Update
         {
             this._mw = mw;
 
-            String appDir = mw.AppDir;
             try
             {
                 var verLine = mw.LocalRepoList.FirstOrDefault(line => line.StartsWith(verKey)).Trim();

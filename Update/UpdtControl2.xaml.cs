@@ -50,15 +50,8 @@ namespace Update
             string tmpDir = mw.TmpDir;
             try
             {
-                try
-                {
-                    if (Directory.Exists(tmpDir)) DeleteDirectory(tmpDir);
-                }
-                catch (Exception)
-                {
-                    // Archives left from an earlier run must not be installed with the new ones.
-                    throw;
-                }
+                // Archives left from an earlier run must not be installed with the new ones.
+                if (Directory.Exists(tmpDir)) DeleteDirectory(tmpDir);
                 MovePrBar();
                 Directory.CreateDirectory(System.IO.Path.Combine(installationFolder, "Logs"));
                 this._logFile = string.Format("{0}\\Logs\\{1}.update.log", installationFolder, DateTime.Now.Date.ToString("yyyyMMdd"));
@@ -121,7 +114,7 @@ namespace Update
                         string tmpFilesFilePath = System.IO.Path.Combine(installationFolder, "_repofiles.zlist");
                         string filesFilePath = System.IO.Path.Combine(installationFolder, "_repofiles.list");
                         if (File.Exists(filesFilePath)) File.Delete(filesFilePath);
-                        client.DownloadFile(mw.RepoUrl + "/_repofiles.jzlist", remoteTmpFilePath);
+                        client.DownloadFile(mw.RepoUrl + "/" + remoteRepoListFileName, remoteTmpFilePath);
                         if (File.Exists(remoteTmpFilePath))
                         {
                             FileCoder_DecryptNoPwd(remoteTmpFilePath, tmpFilesFilePath);
@@ -140,7 +133,7 @@ namespace Update
                 {
                     log(string.Format("Extracting files from '{0}'", filePath));
                     RunCmd(pack7zExePath, string.Format("x \"{0}\"", filePath), tmpDir);
-                    System.Threading.Thread.Sleep(1024);
+                    Thread.Sleep(1024);
                     MovePrBar();
                     log(string.Format("Extracting files from '{0}' - done.", filePath));
                     MovePrBar();
@@ -227,8 +220,7 @@ namespace Update
             MovePrBar();
             log(string.Format("Steps: {0}", uc2PrBar.Value));
 
-            var alStr = res ? "Update completed successfully." : "*** Update completed with ERRORS!";
-            log(alStr);
+            log(res ? "Update completed successfully." : "*** Update completed with ERRORS!");
             return res;
         }
 
@@ -259,16 +251,16 @@ namespace Update
 
         private void GrantFileAccess(string fullPath, FileSystemRights fsr)
         {
-            FileInfo dInfo = new FileInfo(fullPath);
-            GrantFileInfoAccess(dInfo, fsr);
+            FileInfo fInfo = new FileInfo(fullPath);
+            GrantFileInfoAccess(fInfo, fsr);
         }
-        private void GrantFileInfoAccess(FileInfo dInfo, FileSystemRights fsr)
+        private void GrantFileInfoAccess(FileInfo fInfo, FileSystemRights fsr)
         {
-            FileSecurity dSecurity = dInfo.GetAccessControl();
-            dSecurity.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), fsr, AccessControlType.Allow));
+            FileSecurity fSecurity = fInfo.GetAccessControl();
+            fSecurity.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), fsr, AccessControlType.Allow));
 
             // Set the new access settings.
-            dInfo.SetAccessControl(dSecurity);
+            fInfo.SetAccessControl(fSecurity);
         }
 
         private double MovePrBar()
@@ -334,7 +326,7 @@ namespace Update
             if (Directory.Exists(dir)) Directory.Delete(dir, true);
             for (int h = 0; h < 128; h++)
             {
-                System.Threading.Thread.Sleep(256);
+                Thread.Sleep(256);
                 if (!Directory.Exists(dir)) break;
             }
         }

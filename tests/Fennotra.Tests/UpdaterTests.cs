@@ -58,7 +58,7 @@ namespace Fennotra.Tests
         public void LinkRegistrationWithoutTheSettingsFileIsSkipped()
         {
             Assert.False(File.Exists(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
-                JDAddonInstallHelper.ApplicationCofigFile)));
+                JDAddonInstallHelper.ApplicationConfigFile)));
 
             new JDAddonInstallHelper().AddRegistryEntries();
 
