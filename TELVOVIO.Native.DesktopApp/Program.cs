@@ -268,8 +268,7 @@ namespace TELVOVIO.Native.DesktopApp
 
             if (command.ParameterFromServer)
             {
-                var serverResponse = await _jdHttpClient.JDPost(AppSettings.GetAppLaunchParameterURL + @"/" + command.Data["paramKey"], null);
-                command.Data["DataJsonStr"] = serverResponse as string;
+                command.Data["DataJsonStr"] = await _jdHttpClient.JDPost(AppSettings.GetAppLaunchParameterURL + @"/" + command.Data["paramKey"], null);
             }
         }
 

@@ -22,17 +22,12 @@ namespace Fennotra.Native.BusinessLayer.Desktop.Services
 
         public override int SendMailPopup(string strSubject, string strBody)
         {
-            int success = SendMail(strSubject, strBody);
-
-            return success;
+            return SendMail(strSubject, strBody);
         }
 
         public override int SendMailDirect(string strSubject, string strBody)
         {
-
-            int success = SendMail(strSubject, strBody);
-
-            return success;
+            return SendMail(strSubject, strBody);
         }
 
         /// <summary>

@@ -38,9 +38,7 @@ namespace Fennotra.Native.BusinessLayer.Desktop.Services
             var resultString = string.Empty;
             try
             {
-                var args = "printsettings";
-
-                var result = RunProcessWithOutputAndTimeout(args);
+                var result = RunProcessWithOutputAndTimeout("printsettings");
 
                 if (result.Any() && !string.IsNullOrEmpty(result.First()))
             {
@@ -78,8 +76,7 @@ namespace Fennotra.Native.BusinessLayer.Desktop.Services
             {
                     resultString = result.First();
 
-                    var log = $"{fileName} => {resultString}";
-                    _loggerUtility.LogDebug(log);
+                    _loggerUtility.LogDebug($"{fileName} => {resultString}");
                 }
             }
             catch (Exception ex)
@@ -100,15 +97,12 @@ namespace Fennotra.Native.BusinessLayer.Desktop.Services
 
             var process = new Process();
 
-            string workingDirectory = null;
-
             process.StartInfo = new ProcessStartInfo
             {
                 CreateNoWindow = true,
                 UseShellExecute = false,
                 WindowStyle = ProcessWindowStyle.Hidden,
                 FileName = _fennotraPrintUtilityPath,
-                WorkingDirectory = workingDirectory,
                 Arguments = args,
                 RedirectStandardError = true,
                 RedirectStandardOutput = true

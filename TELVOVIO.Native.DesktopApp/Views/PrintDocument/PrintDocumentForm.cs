@@ -225,8 +225,7 @@ namespace TELVOVIO.Native.DesktopApp.Views.PrintDocument
 
                 await _hostingService.PutTaskDelay(5000); //putting delay to avoid repeating updates on similar request via Hubservice
 
-                var report = $"Printed {documentsToPrint.Length} Document(s)";
-                _loggerUtility.LogInfo(report);
+                _loggerUtility.LogInfo($"Printed {documentsToPrint.Length} Document(s)");
             }
             else
             {
